@@ -28,8 +28,8 @@ namespace Lannovia.Gartetec.Pic.Configuration
 
                 try
                 {
-                    string fileName = System.Web.HttpContext.Current.Server.MapPath(GetSettingFile());
-                    System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Open);
+                    string fileName = current.Server.MapPath(GetSettingFile());
+                    FileStream fs = new FileStream(fileName, FileMode.Open);
                     XmlReaderSettings readerSettings = new XmlReaderSettings();
                     readerSettings.DtdProcessing = DtdProcessing.Prohibit;
                     readerSettings.XmlResolver = null;
@@ -58,7 +58,7 @@ namespace Lannovia.Gartetec.Pic.Configuration
         {
             string fileName = System.Web.HttpContext.Current.Server.MapPath(GetSettingFile());
             XmlSerializer ser = new XmlSerializer(typeof(ModuleSettings));
-            System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Create);
+            FileStream fs = new FileStream(fileName, FileMode.Create);
             ser.Serialize(fs, settings);
             fs.Close();
         }
