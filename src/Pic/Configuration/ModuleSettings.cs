@@ -1,6 +1,5 @@
 namespace Lannovia.Gartetec.Pic.Configuration
 {
-    using System;
     using System.Xml.Serialization;
 
     /// <summary>
